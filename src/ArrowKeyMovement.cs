@@ -42,6 +42,19 @@ public class ArrowKeyMovement : MonoBehaviour
         }
     }
 
+    // Touching a surface whose normal points up more than groundedSlope counts as grounded for
+    // maxGroundedBuffer seconds.
+    void OnCollisionStay(UnityEngine.Collision collision)
+    {
+        foreach (ContactPoint contact in collision.contacts)
+        {
+            if (contact.normal.y > groundedSlope)
+            {
+                groundedBuffer = maxGroundedBuffer;
+            }
+        }
+    }
+
     void FixedUpdate() {
         Vector3 vel = rigid.velocity;
         

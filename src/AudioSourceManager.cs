@@ -1,4 +1,3 @@
-using Audio;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Serialization;

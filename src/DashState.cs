@@ -88,6 +88,13 @@ public class DashState : PlayerState
         stateMachine.rb.AddForce(dashStrength * stateMachine.trans.forward, ForceMode.Impulse);
     }
 
+    // The perks change the state machine's dashCooldown after this state is made, so the live value
+    // is read.
+    public override bool IsCooldownComplete ()
+    {
+        return Time.time - lastExitTime >= stateMachine.dashCooldown;
+    }
+
     // Here we can clear our event subscriptions
     public override void Cleanup ()
     {

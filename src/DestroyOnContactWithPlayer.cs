@@ -6,7 +6,7 @@ public class DestroyOnContactWithPlayer : MonoBehaviour
     [SerializeField]
     private float destroyDelay = 0.25f;
 
-    private void OnCollisionEnter(Collision collision)
+    private void OnCollisionEnter(UnityEngine.Collision collision)
     {
         if (collision.gameObject.GetComponent<OrderCollector>() != null)
         {

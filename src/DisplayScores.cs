@@ -32,6 +32,11 @@ public class DisplayScores : MonoBehaviour
     [SerializeField]
     private Button mainMenuButton;
 
+    void Start()
+    {
+        SetScoreData(ScoreTracker.scoreP1, ScoreTracker.scoreP2);
+    }
+
     public void SetScoreData(int scoreP1, int scoreP2)
     {
         // P1 is blue and P2 is pink; equal scores, including both zero, give a tie.

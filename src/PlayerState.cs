@@ -61,7 +61,7 @@ public abstract class PlayerState
     /// <summary>
     /// With a cooldown of 0 this is always true once time has advanced past the last exit.
     /// </summary>
-    public bool IsCooldownComplete ()
+    public virtual bool IsCooldownComplete ()
     {
         return Time.time - lastExitTime >= cooldown;
     }

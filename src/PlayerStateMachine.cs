@@ -168,9 +168,8 @@ public class PlayerStateMachine : MonoBehaviour
 
     private IEnumerator AnimateFlash ()
     {
-        // One cycle is 0.2 s, yet the count is stunTime / 0.1, so the flashing lasts about twice
-        // stunTime; stunTime 1 gives 10 cycles, about 2 s.
-        float rounds = stunTime / 0.1f;
+        // One cycle is 0.2 s, so stunTime 1 gives 5 cycles and the flashing lasts stunTime.
+        float rounds = stunTime / 0.2f;
         for (int i = 0; i < rounds; i++)
         {
             scooterMesh.enabled = false;

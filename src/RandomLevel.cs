@@ -35,13 +35,12 @@ public class RandomLevel : MonoBehaviour
         while (time <= randomDuration)
         {
             Debug.Log(time);
-            // Only the frame time is added, not the wait, so the roll runs for far more wall time
-            // than randomDuration.
-            time += Time.deltaTime;
             // Select new random
             int newChoice = Random.Range(0, levels.Length);
             EventSystem.current.SetSelectedGameObject(levels[newChoice]);
+            float switchTime = Time.time;
             yield return new WaitForSeconds(delayBetweenSwitching);
+            time += Time.time - switchTime;
         }
         // publish rolled randomlevel
         Debug.Log("here" + EventSystem.current?.currentSelectedGameObject);

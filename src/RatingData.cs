@@ -23,9 +23,6 @@ public class RatingData : MonoBehaviour
 
     void Awake()
     {
-        // Starts with the order itself as holder, so the first pickup is not treated as unclaimed
-        // and no steal is reported unless a drop made it stealable.
-        player = this.gameObject;
         order_collected_subscription = EventBus.Subscribe<OrderCollected>(_OnAnyOrderCollect);
         order_dropped_subscription = EventBus.Subscribe<OrderDropped>(_OnAnyOrderDropped);
         hazards_subscription = EventBus.Subscribe<Collision>(_OnHazardHit);

@@ -75,8 +75,10 @@ public class SnakingOrders : MonoBehaviour
         }
         // The hit order and every order behind it are knocked loose. Each is published as dropped,
         // reported as a collision with the hitting player, and flagged stolen.
-        for(int i = index; i < trail.FollowersCount(); i++) {
-            GameObject orderObject = trail.GetFollowerAtIndex(i);
+        // Each drop removes the order from this trail, so the next one moves up to index.
+        int count = trail.FollowersCount();
+        for(int i = index; i < count; i++) {
+            GameObject orderObject = trail.GetFollowerAtIndex(index);
 
             EventBus.Publish(new OrderDropped(orderObject));
             EventBus.Publish(new OrderCollision(orderObject,
