@@ -15,6 +15,9 @@ public class IdleState : PlayerState
 
     public override void Enter()
     {
+        // Takes the stick as it is on entry, so a stale value from an earlier visit does not send
+        // the rider straight back to drive.
+        steerInput = steer.ReadValue<Vector2>();
         steer.performed += OnSteer;
         steer.canceled += OnSteer;
         dash.performed += OnDash;

@@ -110,11 +110,11 @@ namespace UnityEngine
 
         internal T GetComponentInChildren<T>()
         {
-            if (!gameObject.activeInHierarchy) return default;
             T own = gameObject.GetComponent<T>();
             if (own != null) return own;
             foreach (Transform child in children)
             {
+                if (!child.gameObject.activeSelf) continue;
                 T found = child.GetComponentInChildren<T>();
                 if (found != null) return found;
             }
