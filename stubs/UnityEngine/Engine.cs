@@ -323,10 +323,14 @@ namespace UnityEngine
                 foreach (Coroutine co in mb.coroutines.ToList()) if (co.Ready) co.Step();
             }
             Broadcast("LateUpdate");
-            foreach (var entry in destroyQueue.Where(e => e.at <= Time.now + 1e-5f).ToList())
+            List<(Object target, float at)> due;
+            while ((due = destroyQueue.Where(e => e.at <= Time.now + 1e-5f).ToList()).Count > 0)
             {
-                destroyQueue.Remove(entry);
-                DestroyNow(entry.target);
+                foreach (var entry in due)
+                {
+                    destroyQueue.Remove(entry);
+                    DestroyNow(entry.target);
+                }
             }
             if (PendingScene != null) LoadScene(PendingScene);
             Input.EndFrame();
