@@ -96,16 +96,24 @@ public class OrderTests
         Assert.Equal(0, ScoreTracker.scoreP1);
     }
 
+    // The first rider carries an order, its trail settled behind it; the second stands to its
+    // left, facing it.
+    private static Order FaceOff(GameObject[] riders)
+    {
+        Order order = Game.Collect(riders[0]);
+        Game.Place(riders[0], 20, -20);
+        Host.Run(2f);
+        Game.Place(riders[1], 16.5f, -20, 90f);
+        return order;
+    }
+
     [Fact]
     public void DashingIntoARiderTakesAllItsOrdersAndCountsTheSteal()
     {
         Game.Load("Level1", playtest: true);
         GameObject[] riders = Game.PlaytestRiders();
         var steals = Game.Record<OrderStolen>();
-        Order order = Game.Collect(riders[0]);
-        Game.Place(riders[0], 20, -20);
-        Host.Run(2f);
-        Game.Place(riders[1], 16.5f, -20, 90f);
+        Order order = FaceOff(riders);
         Game.Dash(riders[1]);
         Assert.True(Host.RunUntil(() => order.holder == riders[1], 0.5f));
         Assert.True(order.stolen);
@@ -125,10 +133,7 @@ public class OrderTests
         Game.Load("Level1", playtest: true);
         GameObject[] riders = Game.PlaytestRiders();
         var contacts = Game.Record<PlayerCollision>();
-        Order order = Game.Collect(riders[0]);
-        Game.Place(riders[0], 20, -20);
-        Host.Run(2f);
-        Game.Place(riders[1], 16.5f, -20, 90f);
+        Order order = FaceOff(riders);
         Game.Dash(riders[0]);
         Game.Dash(riders[1]);
         Assert.True(Host.RunUntil(() => contacts.Count > 0, 0.5f));

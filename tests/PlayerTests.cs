@@ -86,10 +86,11 @@ public class PlayerTests
         Transform hats = scooter.Find("Hats(Clone)");
         Assert.True(hats.GetChild(0).gameObject.activeSelf && !hats.GetChild(1).gameObject.activeSelf);
         Assert.Equal(Scenes.PlayerColor[1], hats.GetChild(2).GetComponent<MeshRenderer>().material.color);
-        Assert.Equal(Scenes.Barrier[1], pink.transform.Find("DashBarrier").GetComponent<LineRenderer>().sharedMaterial);
+        Assert.True(Game.Has(pink.transform.Find("DashBarrier").GetComponent<LineRenderer>(), Scenes.Barrier[1]));
         OrderCollector collector = pink.GetComponent<OrderCollector>();
         Assert.Equal((Scenes.PlayerColor[1], Scenes.Outline[1], Scenes.FadedGlow[1]), (collector.color, collector.orderIndicator, collector.fadedOrderIndicator));
         Assert.Equal("Default", pink.GetComponent<AbilityManager>().GetCurrentAbilityName());
+        Assert.StartsWith("Skin", Game.Get<Material>(pink.GetComponent<SkinManager>(), "skinMaterial").name);
 
         EventBus.Publish(new HatChanged(blue, 2));
         EventBus.Publish(new TrailChanged(blue, 1));
@@ -108,7 +109,7 @@ public class PlayerTests
         Assert.True(riders[0].transform.Find("Scooter/Hats(Clone)").GetChild(2).gameObject.activeSelf);
         Transform trails = riders[0].transform.Find("TrailManager").GetChild(0);
         Assert.True(trails.GetChild(1).gameObject.activeSelf && !trails.GetChild(0).gameObject.activeSelf);
-        Assert.Equal(Scenes.TrailMaterial[0], trails.GetChild(1).GetComponent<TrailRenderer>().sharedMaterial);
+        Assert.True(Game.Has(trails.GetChild(1).GetComponent<TrailRenderer>(), Scenes.TrailMaterial[0]));
         Assert.Equal(new Vector3(0, 0.2f, -1f), trails.localPosition);
     }
 

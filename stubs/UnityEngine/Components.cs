@@ -52,12 +52,6 @@ namespace UnityEngine
                 slots[0] = value;
             }
         }
-
-        public Material sharedMaterial
-        {
-            get => slots.Length == 0 ? null : slots[0];
-            set => material = value;
-        }
     }
 
     public class MeshRenderer : Renderer { }
@@ -139,10 +133,7 @@ namespace UnityEngine
         }
     }
 
-    public class CanvasGroup : Component
-    {
-        public float alpha = 1f;
-    }
+    public class CanvasGroup : Component { }
 
     public class AudioListener : Behaviour { }
 

@@ -205,7 +205,7 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name) { tag = source.tag, layer = source.layer, active = source.active };
+            var copy = new GameObject(source.name) { tag = source.tag, active = source.active };
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.transform.localPos = source.transform.localPos;

@@ -22,7 +22,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
         public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
         public static bool GetButton(string buttonName) => buttonsHeld.Contains(buttonName);
         public static float GetAxisRaw(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;

@@ -75,9 +75,6 @@ namespace UnityEngine
         [NonSerialized] internal bool keepOnLoad;
         [NonSerialized] internal bool pendingDestroy;
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -198,7 +195,7 @@ namespace UnityEngine
             coroutines.Remove(routine);
         }
 
-        public void StopAllCoroutines()
+        internal void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines) co.done = true;
             coroutines.Clear();

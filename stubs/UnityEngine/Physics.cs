@@ -30,16 +30,15 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
         public RigidbodyConstraints constraints;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
             {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
+                // Every body has a mass of 1.
+                case ForceMode.Force:
                 case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
                 default: velocity += force; break;
             }
         }
@@ -92,10 +91,8 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider;
         public GameObject gameObject;
         public ContactPoint[] contacts;
-        public Transform transform => gameObject.transform;
         public ContactPoint GetContact(int index) => contacts[index];
     }
 
@@ -155,7 +152,6 @@ namespace UnityEngine
                 Rigidbody otherBody = other.attachedRigidbody;
                 arg = new Collision
                 {
-                    collider = other,
                     gameObject = otherBody != null ? otherBody.gameObject : other.gameObject,
                     contacts = new[] { new ContactPoint { point = (lo + hi) / 2f, normal = normal } }
                 };
