@@ -238,6 +238,9 @@ public static class Scenes
         Obj("PauseManager", Vector3.zero).AddComponent<PauseManager>();
         GameObject pauseMenu = Obj("PauseMenu", Vector3.zero);
         Button(pauseMenu, "Resume", RoundManager.ClosePausePopup);
+        GameObject navigation = Obj("Navigation", Vector3.zero);
+        Add<SceneBasedActivation>(navigation, ("sceneName", "Main Menu"), ("activeInScene", false),
+            ("objectToModify", Button(navigation, "Back", RoundManager.ReturnToMenu).gameObject));
     }
 
     public static AudioClip Clip(string name) => new AudioClip(name);

@@ -14,6 +14,7 @@ public class MenuTests
     {
         Game.Load("Main Menu");
         Host.Run(0.6f);
+        Assert.Null(GameObject.Find("Back"));
         AudioSource music = GameObject.Find("AudioSource").GetComponent<AudioSourceManager>().musicSource;
         Game.Click("Tutorial");
         Host.Run(0.25f);
@@ -22,7 +23,9 @@ public class MenuTests
         Assert.InRange(music.volume, 0.3f, 0.7f);
         Assert.True(Host.RunUntil(() => Game.ActiveScene == "Tutorial", 1f));
 
-        Host.LoadScene("Main Menu");
+        Host.Run(0.6f);
+        Game.Click("Back");
+        Assert.True(Host.RunUntil(() => Game.ActiveScene == "Main Menu", 1f));
         Host.Run(0.6f);
         Host.PressKey(KeyCode.L);
         Assert.True(Host.RunUntil(() => Game.ActiveScene == "LevelSelect", 1f));

@@ -77,6 +77,7 @@ public class PlayerTests
         Assert.Null(Game.Join());
         Assert.False(PlayerInputManager.instance.joiningEnabled);
         Assert.Equal(2, spawned.Count);
+        Assert.Equal(2, Host.Sounds.Count(s => s.StartsWith("spawn @")));
         Assert.Equal(Keyboard.current, blue.GetComponent<PlayerInput>().devices[0]);
         Assert.Equal(pad, pink.GetComponent<PlayerInput>().devices[0]);
 
@@ -159,6 +160,7 @@ public class PlayerTests
         Assert.Equal(-20f, camera.transform.position.z - GameObject.Find("Truck").transform.position.z, 3);
         manager.ToggleReady(riders[0]);
         Assert.Single(allReady);
+        Assert.Contains(Host.Sounds, s => s.StartsWith("all-ready"));
         Assert.Equal(20f, Object.FindObjectOfType<MoveObjectOnceSpawned>().speed);
         Assert.False(camera.GetComponent<MaintainFollowDistance>().enabled);
         Assert.True(Host.RunUntil(() => Game.ActiveScene == "Level2", 5f));

@@ -61,6 +61,7 @@ public class RidingTests
 
         Game.Dash(rider);
         Assert.Single(begins);
+        Assert.Contains(Host.Sounds, s => s.StartsWith("dash @"));
         Assert.Equal(new Vector3(2, 2, 3), box.size);
         Assert.True(trail.emitting && barrier.enabled && skid.emitting);
         Host.Run(0.3f);
