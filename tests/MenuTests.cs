@@ -146,10 +146,13 @@ public class MenuTests
 
         Light bulb = GameObject.Find("StreetLight").GetComponentInChildren<Light>();
         EventBus.Publish(new TurnOnLights());
-        Assert.True(bulb.enabled);
-        Host.Run(0.12f);
-        Host.Run(1.3f);
-        Assert.True(bulb.enabled);
+        bool flickered = false;
+        for (int i = 0; i < 90; i++)
+        {
+            Host.Frame();
+            flickered |= !bulb.enabled;
+        }
+        Assert.True(flickered && bulb.enabled);
 
         GameObject clock = GameObject.Find("Clock");
         Quaternion tilt = clock.transform.rotation;
