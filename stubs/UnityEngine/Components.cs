@@ -168,7 +168,7 @@ namespace UnityEngine
         public static float deltaTime => delta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount => frames;
+        internal static int frameCount => frames;
     }
 
     public static class Debug
