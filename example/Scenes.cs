@@ -274,6 +274,7 @@ public static class Scenes
         GameObject audioToggle = Host.Child(menu, "AudioToggle");
         audioToggle.AddComponent<Toggle>();
         audioToggle.AddComponent<AudioToggle>();
+        audioToggle.AddComponent<Button>().onClick.AddListener(AudioToggle.ToggleAudio);
         Add<DetectButton>(menu, ("key", KeyCode.L));
     }
 
@@ -287,7 +288,8 @@ public static class Scenes
             Button(map, "Level1", () => SceneTransitions.Instance.SwitchToCustomization("Level1")).gameObject,
             Button(map, "Level2", () => SceneTransitions.Instance.SwitchToCustomization("Level2")).gameObject
         };
-        Add<RandomLevel>(map, ("levels", levels), ("randomDuration", 1f), ("delayBetweenSwitching", 0.1f), ("buttons", map.GetComponent<CanvasGroup>()));
+        RandomLevel random = Add<RandomLevel>(map, ("levels", levels), ("randomDuration", 1f), ("delayBetweenSwitching", 0.1f), ("buttons", map.GetComponent<CanvasGroup>()));
+        Button(map, "Random", random.RandomlySelectOne);
     }
 
     private static void ReadyUp()
@@ -423,10 +425,11 @@ public static class Scenes
         GameObject duck = Obj("Duck", new Vector3(40, 0.5f, -30));
         Box(duck, Vector3.one);
         Add<DestroyOnContactWithPlayer>(duck, ("destroyDelay", 0.25f));
+        Vehicle(new Vector3(25, 1, -45));
     }
 
     // A vehicle on a loop of waypoints that may carry a parcel.
-    public static GameObject Vehicle(Vector3 at, float parcelProbability)
+    private static void Vehicle(Vector3 at)
     {
         GameObject car = Obj("Car", at);
         Box(car, new Vector3(2, 2, 4));
@@ -434,7 +437,6 @@ public static class Scenes
         Add<FollowWaypoints>(car, ("waypoints", loop), ("speed", 2f));
         car.AddComponent<Trail>();
         Add<OrderSpawner>(car, ("spawnAsBuilding", false));
-        Add<OrderTrailingCars>(car, ("orderPrefab", OrderPrefab), ("probabilityOfSpawningOrder", parcelProbability));
-        return car;
+        Add<OrderTrailingCars>(car, ("orderPrefab", OrderPrefab));
     }
 }

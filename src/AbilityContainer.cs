@@ -87,6 +87,7 @@ public class smallerModel : Ability {
 
     public override void Remove(GameObject player)
     {
+        player.GetComponentInChildren<MeshRenderer>().transform.position -= Vector3.up * 0.075f;
         player.GetComponent<Transform>().localScale = new Vector3(1, 1, 1);
         // Multiplying by the same modifier reverses the division in Apply, and the mesh and
         // collider drop back by the same 0.075.
@@ -94,7 +95,6 @@ public class smallerModel : Ability {
         player.transform.Find("CustomizationCanvas").localPosition *= modelModifier;
         player.transform.Find("DashIndicatorCanvas").localScale *= modelModifier;
         player.transform.Find("DashIndicatorCanvas").localPosition *= modelModifier;
-        player.GetComponentInChildren<MeshRenderer>().transform.position -= Vector3.up * 0.075f;
         player.GetComponent<BoxCollider>().center -= Vector3.up * 0.075f;
     }
     

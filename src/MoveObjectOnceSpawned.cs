@@ -46,10 +46,6 @@ public class MoveObjectOnceSpawned : MonoBehaviour
 
     private void _OnPlayerSpawn(PlayerSpawned e)
     {
-
-        objectsToMove.Add(e.player);
-
-       
         // The first spawned player drives to driveUpSpot; every later player is placed behind or
         // ahead of it and catches up.
         if (firstPlayerSpawn == null)

@@ -61,6 +61,7 @@ public class OrderTrailingCars : MonoBehaviour
         if (e.order == spawned && !spawnedPickedUp)
         {
             trail.RemoveFollower(spawned);
+            spawned.GetComponent<Order>().isInCarTrail = false;
             spawnedPickedUp = true;
 
         }

@@ -33,7 +33,7 @@ public class MenuTests
         Host.Run(0.6f);
         SceneTransitions.nextScene = "";
         var rolls = Game.Record<RandomLevelSelect>();
-        Object.FindObjectOfType<RandomLevel>().RandomlySelectOne();
+        Game.Click("Random");
         Assert.Single(rolls);
         Assert.NotNull(EventSystem.current.currentSelectedGameObject);
         Host.Run(1.2f);
@@ -110,11 +110,11 @@ public class MenuTests
 
         Host.LoadScene("Main Menu");
         Toggle toggle = GameObject.Find("AudioToggle").GetComponent<Toggle>();
-        AudioToggle.ToggleAudio();
+        Game.Click("AudioToggle");
         Host.Run(0.1f);
         Assert.False(Camera.main.GetComponent<AudioListener>().enabled);
         Assert.False(toggle.isOn);
-        AudioToggle.ToggleAudio();
+        Game.Click("AudioToggle");
         Host.Run(0.1f);
         Assert.True(toggle.isOn);
     }
@@ -210,30 +210,30 @@ public class MenuTests
     [Fact]
     public void VehiclesCarryParcelsThatRidersCanTake()
     {
-        Game.Load("Level1", playtest: true);
-        GameObject rider = Game.PlaytestRiders()[0];
-        GameObject car = null, other = null;
-        Host.Build(() =>
-        {
-            car = Scenes.Vehicle(new Vector3(25, 1, -45), 1f);
-            other = Scenes.Vehicle(new Vector3(-25, 1, -45), 1f);
-        });
-        Host.Run(1f);
+        Game.Load("Level1", playtest: true, parcel: true);
+        GameObject car = GameObject.Find("Car");
+        GameObject[] riders = Game.PlaytestRiders();
         Assert.True(car.transform.position.z > -45f);
         Order parcel = car.GetComponent<Trail>().GetFollowerAtIndex(0).GetComponent<Order>();
         Assert.True(parcel.isInCarTrail && parcel.GetDeliveryPoint().GetInUse());
         Assert.Equal(3f, Vector3.Distance(car.transform.position, parcel.transform.position), 2);
 
-        Game.Place(rider, parcel.transform.position.x, parcel.transform.position.z);
-        Assert.Equal(rider, parcel.holder);
+        Game.Place(riders[0], parcel.transform.position.x, parcel.transform.position.z);
+        Assert.Equal(riders[0], parcel.holder);
         Assert.Equal(0, car.GetComponent<Trail>().FollowersCount());
+        Game.Place(riders[0], 40, 0);
+        Game.Place(riders[1], parcel.transform.position.x, parcel.transform.position.z);
+        Assert.Null(parcel.holder);
         Object.Destroy(car);
         Host.Frame();
         Assert.True(parcel.GetDeliveryPoint().GetInUse());
 
-        Order lost = other.GetComponent<Trail>().GetFollowerAtIndex(0).GetComponent<Order>();
+        Game.Load("Level1", parcel: true);
+        car = GameObject.Find("Car");
+        Host.Frame();
+        Order lost = car.GetComponent<Trail>().GetFollowerAtIndex(0).GetComponent<Order>();
         DeliveryPoint point = lost.GetDeliveryPoint();
-        Object.Destroy(other);
+        Object.Destroy(car);
         Host.Frame();
         Assert.False(point.GetInUse());
         Assert.True(lost == null);

@@ -34,6 +34,8 @@ public class PlayerTests
         perks.SetAbility(1);
         Assert.Equal(0.25f, machine.dashDuration, 4);
         Assert.Equal(1.6f, machine.dashCooldown, 4);
+        Transform mesh = rider.GetComponentInChildren<MeshRenderer>().transform;
+        float meshHeight = mesh.localPosition.y;
         perks.SetAbility(2);
         Assert.Equal(2f, machine.dashCooldown, 4);
         Assert.Equal(0.8f, rider.transform.localScale.x, 4);
@@ -43,6 +45,7 @@ public class PlayerTests
         Assert.Equal(1f, rider.transform.localScale.x, 4);
         Assert.Equal(1f, rider.transform.Find("CustomizationCanvas").localScale.x, 4);
         Assert.Equal(0.5f, rider.GetComponent<BoxCollider>().center.y, 4);
+        Assert.Equal(meshHeight, mesh.localPosition.y, 4);
         Assert.True(rider.GetComponent<Trail>().stackOnTop);
         OrderCollector collector = rider.GetComponent<OrderCollector>();
         perks.SetAbility(4);
@@ -147,6 +150,10 @@ public class PlayerTests
         Assert.True(Host.RunUntil(() => arrived.Count == 2, 5f));
         Assert.All(riders, r => Assert.Equal(1, r.transform.Find("TrailManager").childCount));
         Assert.Equal(6f, riders[1].transform.position.z - riders[0].transform.position.z, 1);
+        Transform truck = GameObject.Find("Truck").transform;
+        float gap = riders[0].transform.position.z - truck.position.z;
+        Host.Run(0.5f);
+        Assert.Equal(gap, riders[0].transform.position.z - truck.position.z, 2);
 
         ReadyUpManager manager = Object.FindObjectOfType<ReadyUpManager>();
         manager.ToggleReady(riders[0]);
@@ -157,7 +164,7 @@ public class PlayerTests
         Assert.Contains(Host.Sounds, s => s.StartsWith("ready"));
 
         GameObject camera = GameObject.Find("Main Camera");
-        Assert.Equal(-20f, camera.transform.position.z - GameObject.Find("Truck").transform.position.z, 3);
+        Assert.Equal(-20f, camera.transform.position.z - truck.position.z, 3);
         manager.ToggleReady(riders[0]);
         Assert.Single(allReady);
         Assert.Contains(Host.Sounds, s => s.StartsWith("all-ready"));
