@@ -84,9 +84,8 @@ public class BecomeGhost : MonoBehaviour
 
     IEnumerator SpookyFloat()
     {
-        // Ends only once y is within 0.01 of targetY. Rising only in +y, it needs targetY above
-        // the start and floatSpeed small enough not to jump past that band, or it never ends.
-        while (Mathf.Abs(targetY - transform.position.y) > 0.01f)
+        // Ends once y is within 0.01 of targetY or past it.
+        while (targetY - transform.position.y > 0.01f)
         {
             // Rise slowly
             float yCurr = transform.position.y + floatSpeed * Time.deltaTime;

@@ -38,8 +38,8 @@ public class DriveState : PlayerState
 
     public override void Exit()
     {
-        // Clears the lean applied while driving, keeping yaw and roll.
-        stateMachine.meshTransform.rotation = Quaternion.Euler(0, stateMachine.meshTransform.eulerAngles.y, stateMachine.meshTransform.eulerAngles.z);
+        // Clears the lean applied while driving, keeping pitch and yaw.
+        stateMachine.meshTransform.rotation = Quaternion.Euler(stateMachine.meshTransform.eulerAngles.x, stateMachine.meshTransform.eulerAngles.y, 0);
         base.Exit();
     }
 

@@ -24,8 +24,9 @@ public class OrderSpawner : Spawner
             float angle = transform.parent.gameObject.transform.eulerAngles.y;
 
 
-            // Exact float matches only; any angle other than 0, 90, 180 or 270 falls back to +X.
-            switch (angle)
+            // Rounded to the degree, as a quarter turn's yaw can come out slightly off; any angle
+            // other than 0, 90, 180 or 270 falls back to +X.
+            switch (Mathf.Round(angle))
             {
                 case 0f:
                     launchDirection.x = 1;

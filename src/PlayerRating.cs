@@ -60,22 +60,29 @@ public class PlayerRating : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Counts every Collision event without checking which player was hit.
-    /// </summary>
+    // Each rider counts only the hits it made itself.
     private void _OnHazardHit (Collision e)
     {
-        hazardsHit++;
+        if (e.player == player)
+        {
+            hazardsHit++;
+        }
     }
 
     private void _OnDuckHit (DuckHit e)
     {
-        ducksHit++;
+        if (e.player == player)
+        {
+            ducksHit++;
+        }
     }
 
     private void _OnPedHit (PedestrainHit e)
     {
-        pedestriansHit++;
+        if (e.player == player)
+        {
+            pedestriansHit++;
+        }
     }
 
     /// <summary>
@@ -145,9 +152,9 @@ public class PlayerRating : MonoBehaviour
     // Once the round end event happens, calculate ratings
     private void _OnRoundEnd(RoundEnded _)
     {
-        // CalculateRating runs twice with new random values, so the value logged may differ from
-        // the one published.
-        Debug.Log("PLAYER " + CalculateRating().ToString());
-        EventBus.Publish(new RatingUpdate(this.gameObject, CalculateRating()));
+        // CalculateRating draws new random values on each call, so it runs once for both.
+        float rating = CalculateRating();
+        Debug.Log("PLAYER " + rating.ToString());
+        EventBus.Publish(new RatingUpdate(this.gameObject, rating));
     }
 }

@@ -34,21 +34,20 @@ public class PulseLight : MonoBehaviour
         while(true) 
         {
             float time = 0;
-            // A duration of 0 skips both halves and never yields, so the loop spins forever in one
-            // frame.
-            while(time < duration/2)
+            // Each half runs at least one frame, so a duration of 0 still yields.
+            do
             {
                 time += Time.deltaTime;
                 pulsingLight.intensity = Mathf.Lerp(minIntensity, maxIntensity, time/(duration/2));
                 yield return null;
-            }
+            } while(time < duration/2);
             time = 0;
-            while(time < duration/2)
+            do
             {
                 time += Time.deltaTime;
                 pulsingLight.intensity = Mathf.Lerp(maxIntensity, minIntensity, time/(duration/2));
                 yield return null;
-            }
+            } while(time < duration/2);
         }
     }
 }

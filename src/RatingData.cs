@@ -61,7 +61,12 @@ public class RatingData : MonoBehaviour
     {
         if (e.order == this.gameObject)
         {
-            // start timer until order arbitration is over and order is left to be stolen
+            // start timer until order arbitration is over and order is left to be stolen; a new
+            // drop restarts the window
+            if (stealCountdown != null)
+            {
+                StopCoroutine(stealCountdown);
+            }
             stealCountdown = StartCoroutine(StolenTimer());
         }
     }

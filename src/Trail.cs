@@ -85,8 +85,8 @@ public class Trail : MonoBehaviour
                 // Calculate the normalized direction towards the target
                 Vector3 targetDirection = (transform.position - followWaypoints.targetPosition).normalized;
 
-                // Calculate the desired position for the follower
-                Vector3 desiredPosition = transform.position + targetDirection * followDistance;
+                // Calculate the desired position for the follower, behind the one before it
+                Vector3 desiredPosition = pos + targetDirection * followDistance;
             
                 follower.transform.position = desiredPosition;
                 follower.transform.LookAt(followWaypoints.targetPosition);

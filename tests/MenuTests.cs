@@ -143,6 +143,17 @@ public class MenuTests
             high = Mathf.Max(high, sign.intensity);
         }
         Assert.True(low < 0.4f && high > 1.8f);
+        // A sign left at the default duration of 0 still lets the frames go on.
+        Light dim = null;
+        Host.Build(() =>
+        {
+            GameObject dimSign = Scenes.Obj("DimSign", new Vector3(-40, 3, 8));
+            dim = dimSign.AddComponent<Light>();
+            Scenes.Add<PulseLight>(dimSign, ("minIntensity", 0.2f), ("maxIntensity", 2f), ("onInstantiate", true));
+        });
+        Host.Frame();
+        Host.Frame();
+        Assert.Equal(0.2f, dim.intensity, 3);
 
         Light bulb = GameObject.Find("StreetLight").GetComponentInChildren<Light>();
         EventBus.Publish(new TurnOnLights());
@@ -180,6 +191,8 @@ public class MenuTests
         GameObject pedestrian = GameObject.Find("Pedestrian");
         Host.Run(1f);
         Assert.True(pedestrian.transform.position.z > 0.5f);
+        // Rising 0.067 a frame, the ghost passes over the stop band.
+        Host.Set(pedestrian.GetComponent<BecomeGhost>(), "floatSpeed", 4f);
         Game.Place(rider, pedestrian.transform.position.x, pedestrian.transform.position.z);
         Assert.StartsWith("Ghost", pedestrian.GetComponentInChildren<MeshRenderer>().material.name);
         Assert.False(pedestrian.GetComponent<FollowWaypoints>().enabled);
@@ -217,6 +230,13 @@ public class MenuTests
         Order parcel = car.GetComponent<Trail>().GetFollowerAtIndex(0).GetComponent<Order>();
         Assert.True(parcel.isInCarTrail && parcel.GetDeliveryPoint().GetInUse());
         Assert.Equal(3f, Vector3.Distance(car.transform.position, parcel.transform.position), 2);
+        // A second follower chains on behind the first.
+        GameObject crate = null;
+        Host.Build(() => crate = Scenes.Obj("Crate", car.transform.position));
+        car.GetComponent<Trail>().AddFollower(crate);
+        Host.Frame();
+        Assert.Equal(6f, Vector3.Distance(car.transform.position, crate.transform.position), 2);
+        car.GetComponent<Trail>().RemoveFollower(crate);
 
         Game.Place(riders[0], parcel.transform.position.x, parcel.transform.position.z);
         Assert.Equal(riders[0], parcel.holder);

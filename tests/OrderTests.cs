@@ -169,7 +169,8 @@ public class OrderTests
     public void AHazardScattersTheOrdersWhichBlinkThenSettle()
     {
         Game.Load("Level1", playtest: true);
-        GameObject rider = Game.PlaytestRiders()[0];
+        GameObject[] riders = Game.PlaytestRiders();
+        GameObject rider = riders[0];
         Order[] orders = { Game.Collect(rider), Game.Collect(rider) };
         Game.Place(rider, 40, 0);
         Assert.Empty(Game.Carried(rider));
@@ -180,6 +181,7 @@ public class OrderTests
         Assert.All(orders, o => Assert.True(o.GetComponent<Rigidbody>().velocity.magnitude > 1f));
         Assert.Equal(1, ScoreTracker.hazardsHitP1);
         Assert.Equal(1, rider.GetComponent<PlayerRating>().hazardsHit);
+        Assert.Equal(0, riders[1].GetComponent<PlayerRating>().hazardsHit);
         Assert.Equal(Color.white, orders[0].GetComponent<Light>().color);
 
         Host.Run(0.8f);

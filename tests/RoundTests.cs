@@ -84,6 +84,18 @@ public class RoundTests
         Assert.Equal(freed, spawner.GetDeliveryPointIfAvailable());
         Assert.True(freed.GetInUse());
         Assert.Null(spawner.GetDeliveryPointIfAvailable());
+
+        // A building a hair off a quarter turn still launches toward its facing side.
+        OrderSpawner turned = null;
+        Host.Build(() =>
+        {
+            GameObject building = Scenes.Obj("Turned", new Vector3(30, 0, 30));
+            building.transform.rotation = Quaternion.Euler(0, 90.0001f, 0);
+            turned = Scenes.Add<OrderSpawner>(Scenes.Obj("Spawner", new Vector3(30, 1, 30), building), ("spawnablePrefab", Scenes.OrderPrefab));
+        });
+        freed.SetInUse(false);
+        turned.Spawn(8);
+        Assert.Equal(new Vector3(0, 2, -2), GameObject.Find("order_8").GetComponent<Rigidbody>().velocity);
     }
 
     [Fact]
