@@ -126,7 +126,6 @@ public class AudioManager : MonoBehaviour
         // Looked up again so both branches read the same object by name; it must carry an
         // AudioSourceManager.
         existingAudioSources = GameObject.Find("AudioSource");
-        var sources = existingAudioSources.GetComponents<AudioSource>();
         effectsSource = existingAudioSources.GetComponent<AudioSourceManager>().effectsSource;
         musicSource = existingAudioSources.GetComponent<AudioSourceManager>().musicSource;
         // Only sets the clip when nothing is playing, so music already running from an earlier

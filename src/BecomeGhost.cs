@@ -67,12 +67,12 @@ public class BecomeGhost : MonoBehaviour
     public void Ghostify()
     {
 
-        if (!(col == null))
+        if (col != null)
         {
             col.enabled = false;
         }
 
-        if (!(followScript == null))
+        if (followScript != null)
         {
             followScript.enabled = false;
         }

@@ -54,14 +54,14 @@ public class MoneyPopup : Popup
                 popup.transform.GetChild(1).transform.localPosition = new Vector3(0f, 2.6f, 0f);
                 popupTMP.color = purple;
                 popupTMP.fontSize = 25;
-                popupTMP.text = "+$" + ((amount*2)).ToString(); ;
+                popupTMP.text = "+$" + (amount*2).ToString();
             }
             else
             {
                 popup.transform.GetChild(1).gameObject.SetActive(false);
                 popupTMP.color = purple;
                 popupTMP.fontSize = 25;
-                popupTMP.text = "+$" + ((amount*2)).ToString(); ;
+                popupTMP.text = "+$" + (amount*2).ToString();
             }
         }
         else if (deliveredOrder.isSpecial)
@@ -69,7 +69,7 @@ public class MoneyPopup : Popup
             popup.transform.GetChild(0).gameObject.SetActive(false);
             popupTMP.color = yellow;
             popupTMP.fontSize = 25;
-            popupTMP.text = "+$" + (amount).ToString();
+            popupTMP.text = "+$" + amount.ToString();
         }
         else
         {

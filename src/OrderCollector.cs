@@ -115,7 +115,7 @@ public class OrderCollector : MonoBehaviour
 
                 // The last argument is the total carried count minus one, not the count left after
                 // this delivery.
-                EventBus.Publish<OrderDelivered>(new OrderDelivered(order.gameObject, this.gameObject, deliveryEffect, orders.Count-1)); ;
+                EventBus.Publish<OrderDelivered>(new OrderDelivered(order.gameObject, this.gameObject, deliveryEffect, orders.Count-1));
             }
             else
             {

@@ -72,7 +72,7 @@ public class OrderSpawner : Spawner
         DeliveryPoint deliveryPoint = GetDeliveryPointIfAvailable();
         if (deliveryPoint)
         {
-            GameObject clone = (GameObject)Instantiate(spawnablePrefab, this.transform.position, Quaternion.identity);
+            GameObject clone = Instantiate(spawnablePrefab, this.transform.position, Quaternion.identity);
             clone.transform.position = gameObject.transform.position;
 
             clone.name = "order_" + id;

@@ -33,7 +33,7 @@ public class OrderTrailingCars : MonoBehaviour
             }
             
 
-            spawned = (GameObject)Instantiate(orderPrefab, this.transform.position, Quaternion.identity);
+            spawned = Instantiate(orderPrefab, this.transform.position, Quaternion.identity);
             spawned.transform.position = gameObject.transform.position;
 
             int orderId = GameObject.Find("OrderSpawner").GetComponent<OrderSpawnController>().GetAndIncrementId();

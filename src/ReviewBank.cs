@@ -265,7 +265,7 @@ public class ReviewBank : MonoBehaviour
     private void AddReviewsFrom(int rank, int numReviews, List<Review> reviewList)
     {
         switch (rank) {
-            case (1):
+            case 1:
                 // When the pool has too few left for this request, it is reset to the full
                 // snapshot. The leftovers are discarded rather than used first, so the new list
                 // can hold reviews that were just shown. A request larger than the snapshot itself
@@ -282,7 +282,7 @@ public class ReviewBank : MonoBehaviour
                     oneStars.RemoveAt(indexToAdd);
                 }
                 break;
-            case (2):
+            case 2:
                 if (numReviews > twoStars.Count)
                 {
                     twoStars = new List<Review>(twoStarBackup);
@@ -294,7 +294,7 @@ public class ReviewBank : MonoBehaviour
                     twoStars.RemoveAt(indexToAdd);
                 }
                 break;
-            case (3):
+            case 3:
                 if (numReviews > threeStars.Count)
                 {
                     threeStars = new List<Review>(threeStarBackup);
@@ -306,7 +306,7 @@ public class ReviewBank : MonoBehaviour
                     threeStars.RemoveAt(indexToAdd);
                 }
                 break;
-            case (4):
+            case 4:
                 if (numReviews > fourStars.Count)
                 {
                     fourStars = new List<Review>(fourStarBackup);
@@ -318,7 +318,7 @@ public class ReviewBank : MonoBehaviour
                     fourStars.RemoveAt(indexToAdd);
                 }
                 break;
-            case (5):
+            case 5:
                 if (numReviews > fiveStars.Count)
                 {
                     fiveStars = new List<Review>(fiveStarBackup);

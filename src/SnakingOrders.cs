@@ -111,7 +111,7 @@ public class SnakingOrders : MonoBehaviour
     }
 
     public bool IsInOwnTrail(GameObject order){
-        return !(trail.GetFollowerIndex(order) == -1);
+        return trail.GetFollowerIndex(order) != -1;
     }
 
     
